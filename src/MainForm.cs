@@ -879,6 +879,17 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			else
 				this.m_btnLicense.Visibility = BarItemVisibility.Never;
 
+			foreach(IModeHandler mode in m_mainContainerControl.Modes)
+			{
+				BarCheckItem item = new BarCheckItem();
+				item.Caption = mode.Caption;
+				item.Tag = mode;
+				item.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.modeButton_ItemClick);
+				m_toolsManager.Items.Add(item);
+				m_bntView.AddItem(item);
+				m_modeButtons.Add(item);
+			}
+
 			// The container fills the export drop-down, so its items depend on the container's
 			// current actions.
 			m_mainContainerControl.InitializeExportToItems(m_btnExportTo, m_popupExportTo);

@@ -185,7 +185,7 @@ namespace Quest.LogReader.SqlServer.Enterprise.License
            StringBuilder msg, int msg_len, ref int d);
         
         [DllImport("Quest.LogReader.SqlServer.Resources.dll", EntryPoint = "OO0OOO0OOO00OOOOllIlllIlIlIIllI")]
-        public static extern LicenseTranslateResult LicenseTranslateCode(
+        public static extern LicenceReturnCode LicenseTranslateCode(
             LicenceReturnCode code, out license_code_info_t ci);
         
         /// <summary>

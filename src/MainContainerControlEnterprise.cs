@@ -1,0 +1,440 @@
+#region Using Directives
+
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.Windows.Forms;
+
+using DevExpress.XtraBars;
+
+using Quest.LogReader.SqlServer.PL;
+using Quest.LogReader.SqlServer.Utility;
+using Quest.LogReader.SqlServer.UI;
+
+#endregion
+
+namespace Quest.LogReader.SqlServer.Enterprise
+{
+	/// <summary>
+	/// The main window's content: on the left the menu panel listing the modes, with the favorites
+	/// under it; on the right the filter and grouping panels over the current mode's list.
+	/// </summary>
+	public class MainContainerControlEnterprise : System.Windows.Forms.UserControl
+	{
+
+		#region Members
+
+		private const string c_visionFile = "vision.txt";
+
+		private System.Windows.Forms.Panel m_panelMenu;
+		private System.Windows.Forms.ListBox m_lstModes;
+		private System.Windows.Forms.Label m_lblFavorites;
+		private System.Windows.Forms.ListBox m_lstFavorites;
+		private System.Windows.Forms.Splitter m_splitter;
+		private System.Windows.Forms.Panel m_panelMain;
+		private System.Windows.Forms.Panel m_panelFilter;
+		private System.Windows.Forms.Label m_lblFilter;
+		private System.Windows.Forms.TextBox m_txtFilter;
+		private System.Windows.Forms.Panel m_panelGrouping;
+		private System.Windows.Forms.Label m_lblGrouping;
+		private System.Windows.Forms.ComboBox m_cmbGrouping;
+		private RecordsView m_logView;
+		private RecordsView m_tableView;
+
+		private IModeHandler m_realMode;
+		private PL.LogReader m_logReader;
+		private bool m_showMenu = true;
+		private bool m_showFavorites = true;
+		private bool m_showFilter;
+		private bool m_showGrouping;
+
+		public event EventHandler InternalResize;
+		public event EventHandler ModeChanged;
+		public event EventHandler ProjectChanged;
+		public event EventHandler ActionsChanged;
+
+		#endregion
+
+		#region Constructors
+
+		public MainContainerControlEnterprise()
+		{
+			InitializeComponent();
+
+			foreach(IModeHandler mode in Modes)
+				m_lstModes.Items.Add(mode.Caption);
+			RealMode = m_logView;
+		}
+
+		#endregion
+
+		#region Public Properties
+
+		/// <summary>
+		/// The modes, in the order the menu panel lists them.
+		/// </summary>
+		public IModeHandler[] Modes
+		{
+			get { return new IModeHandler[] { m_logView, m_tableView }; }
+		}
+
+		public IModeHandler RealMode
+		{
+			get { return m_realMode; }
+			set
+			{
+				if(value == m_realMode)
+					return;
+				m_realMode = value;
+				m_logView.Visible = value == m_logView;
+				m_tableView.Visible = value == m_tableView;
+				m_lstModes.SelectedIndex = Array.IndexOf(Modes, value);
+				fillGroupingColumns();
+				if(ModeChanged != null)
+					ModeChanged(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// The reader of the open project; null when no project is open.
+		/// </summary>
+		public PL.LogReader LogReader
+		{
+			get { return m_logReader; }
+		}
+
+		public bool ShowMenu
+		{
+			get { return m_showMenu; }
+			set
+			{
+				m_showMenu = value;
+				m_panelMenu.Visible = value;
+				m_splitter.Visible = value;
+			}
+		}
+
+		public int MenuWidth
+		{
+			get { return m_panelMenu.Width; }
+			set { m_panelMenu.Width = value; }
+		}
+
+		public bool ShowFavorites
+		{
+			get { return m_showFavorites; }
+			set
+			{
+				m_showFavorites = value;
+				m_lblFavorites.Visible = value;
+				m_lstFavorites.Visible = value;
+			}
+		}
+
+		public bool ShowFilter
+		{
+			get { return m_showFilter; }
+			set
+			{
+				m_showFilter = value;
+				m_panelFilter.Visible = value;
+				fill();
+			}
+		}
+
+		public bool ShowGrouping
+		{
+			get { return m_showGrouping; }
+			set
+			{
+				m_showGrouping = value;
+				m_panelGrouping.Visible = value;
+				fill();
+			}
+		}
+
+		/// <summary>
+		/// Filter, grouping and find need the current mode to hold rows.
+		/// </summary>
+		public bool HasFilter
+		{
+			get { return m_realMode.Table != null && m_realMode.Table.Rows.Count > 0; }
+		}
+
+		public bool HasGrouping
+		{
+			get { return HasFilter; }
+		}
+
+		public bool CanFindText
+		{
+			get { return HasFilter; }
+		}
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Whether the action can run now: each needs what it works on.
+		/// </summary>
+		public bool ValidateAction(ActionCode code)
+		{
+			switch(code)
+			{
+				case ActionCode.CreateNewProject :
+				case ActionCode.InstallQuestAgent :
+				case ActionCode.ShowAboutBox :
+					return true;
+				case ActionCode.RefreshData :
+					return m_logReader != null;
+				default :
+					return false;
+			}
+		}
+
+		/// <summary>
+		/// Runs the action when it is valid.
+		/// </summary>
+		public void ExecuteAction(ActionCode code)
+		{
+			if(!ValidateAction(code))
+				return;
+		}
+
+		public void InitializeExportToItems(BarButtonItem button, PopupMenu popup)
+		{
+		}
+
+		public void FindText(string text)
+		{
+		}
+
+		public void ShowHelp()
+		{
+		}
+
+		/// <summary>
+		/// Restores the layout that SaveVision kept.
+		/// </summary>
+		public void LoadVision()
+		{
+			NameValueCollection values = ValueFile.Read(c_visionFile);
+			if(values["ShowMenu"] != null)
+				ShowMenu = Convert.ToBoolean(values["ShowMenu"]);
+			if(values["MenuWidth"] != null)
+				MenuWidth = Convert.ToInt32(values["MenuWidth"]);
+			if(values["ShowFavorites"] != null)
+				ShowFavorites = Convert.ToBoolean(values["ShowFavorites"]);
+		}
+
+		public void SaveVision()
+		{
+			NameValueCollection values = new NameValueCollection();
+			values.Add("ShowMenu", ShowMenu.ToString());
+			values.Add("MenuWidth", MenuWidth.ToString());
+			values.Add("ShowFavorites", ShowFavorites.ToString());
+			ValueFile.Write(c_visionFile, values);
+		}
+
+		#endregion
+
+		#region Private Methods
+
+		private void InitializeComponent()
+		{
+			this.m_panelMenu = new System.Windows.Forms.Panel();
+			this.m_lstModes = new System.Windows.Forms.ListBox();
+			this.m_lblFavorites = new System.Windows.Forms.Label();
+			this.m_lstFavorites = new System.Windows.Forms.ListBox();
+			this.m_splitter = new System.Windows.Forms.Splitter();
+			this.m_panelMain = new System.Windows.Forms.Panel();
+			this.m_panelFilter = new System.Windows.Forms.Panel();
+			this.m_lblFilter = new System.Windows.Forms.Label();
+			this.m_txtFilter = new System.Windows.Forms.TextBox();
+			this.m_panelGrouping = new System.Windows.Forms.Panel();
+			this.m_lblGrouping = new System.Windows.Forms.Label();
+			this.m_cmbGrouping = new System.Windows.Forms.ComboBox();
+			this.m_logView = new RecordsView(Settings.GetString("Text_ModeLog"));
+			this.m_tableView = new RecordsView(Settings.GetString("Text_ModeTableView"));
+			this.m_panelMenu.SuspendLayout();
+			this.m_panelMain.SuspendLayout();
+			this.m_panelFilter.SuspendLayout();
+			this.m_panelGrouping.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// m_panelMenu
+			// 
+			this.m_panelMenu.Controls.Add(this.m_lstFavorites);
+			this.m_panelMenu.Controls.Add(this.m_lblFavorites);
+			this.m_panelMenu.Controls.Add(this.m_lstModes);
+			this.m_panelMenu.Dock = System.Windows.Forms.DockStyle.Left;
+			this.m_panelMenu.Name = "m_panelMenu";
+			this.m_panelMenu.Width = 214;
+			this.m_panelMenu.SizeChanged += new System.EventHandler(this.m_panelMenu_SizeChanged);
+			// 
+			// m_lstModes
+			// 
+			this.m_lstModes.Dock = System.Windows.Forms.DockStyle.Top;
+			this.m_lstModes.IntegralHeight = false;
+			this.m_lstModes.Name = "m_lstModes";
+			this.m_lstModes.Height = 60;
+			this.m_lstModes.SelectedIndexChanged += new System.EventHandler(this.m_lstModes_SelectedIndexChanged);
+			// 
+			// m_lblFavorites
+			// 
+			this.m_lblFavorites.Dock = System.Windows.Forms.DockStyle.Top;
+			this.m_lblFavorites.Name = "m_lblFavorites";
+			this.m_lblFavorites.Text = Settings.GetString("Text_Favorites");
+			this.m_lblFavorites.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
+			this.m_lblFavorites.Height = 24;
+			// 
+			// m_lstFavorites
+			// 
+			this.m_lstFavorites.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.m_lstFavorites.IntegralHeight = false;
+			this.m_lstFavorites.Name = "m_lstFavorites";
+			// 
+			// m_splitter
+			// 
+			this.m_splitter.Dock = System.Windows.Forms.DockStyle.Left;
+			this.m_splitter.Name = "m_splitter";
+			// 
+			// m_panelMain
+			// 
+			this.m_panelMain.Controls.Add(this.m_logView);
+			this.m_panelMain.Controls.Add(this.m_tableView);
+			this.m_panelMain.Controls.Add(this.m_panelGrouping);
+			this.m_panelMain.Controls.Add(this.m_panelFilter);
+			this.m_panelMain.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.m_panelMain.Name = "m_panelMain";
+			// 
+			// m_panelFilter
+			// 
+			this.m_panelFilter.Controls.Add(this.m_txtFilter);
+			this.m_panelFilter.Controls.Add(this.m_lblFilter);
+			this.m_panelFilter.Dock = System.Windows.Forms.DockStyle.Top;
+			this.m_panelFilter.Height = 28;
+			this.m_panelFilter.Name = "m_panelFilter";
+			// 
+			// m_lblFilter
+			// 
+			this.m_lblFilter.Location = new System.Drawing.Point(4, 6);
+			this.m_lblFilter.Name = "m_lblFilter";
+			this.m_lblFilter.Size = new System.Drawing.Size(80, 16);
+			this.m_lblFilter.Text = Settings.GetString("Text_Filter");
+			// 
+			// m_txtFilter
+			// 
+			this.m_txtFilter.Location = new System.Drawing.Point(88, 3);
+			this.m_txtFilter.Name = "m_txtFilter";
+			this.m_txtFilter.Size = new System.Drawing.Size(240, 20);
+			this.m_txtFilter.TextChanged += new System.EventHandler(this.m_txtFilter_TextChanged);
+			// 
+			// m_panelGrouping
+			// 
+			this.m_panelGrouping.Controls.Add(this.m_cmbGrouping);
+			this.m_panelGrouping.Controls.Add(this.m_lblGrouping);
+			this.m_panelGrouping.Dock = System.Windows.Forms.DockStyle.Top;
+			this.m_panelGrouping.Height = 28;
+			this.m_panelGrouping.Name = "m_panelGrouping";
+			// 
+			// m_lblGrouping
+			// 
+			this.m_lblGrouping.Location = new System.Drawing.Point(4, 6);
+			this.m_lblGrouping.Name = "m_lblGrouping";
+			this.m_lblGrouping.Size = new System.Drawing.Size(80, 16);
+			this.m_lblGrouping.Text = Settings.GetString("Text_GroupBy");
+			// 
+			// m_cmbGrouping
+			// 
+			this.m_cmbGrouping.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.m_cmbGrouping.Location = new System.Drawing.Point(88, 3);
+			this.m_cmbGrouping.Name = "m_cmbGrouping";
+			this.m_cmbGrouping.Size = new System.Drawing.Size(240, 21);
+			this.m_cmbGrouping.SelectedIndexChanged += new System.EventHandler(this.m_cmbGrouping_SelectedIndexChanged);
+			// 
+			// m_logView
+			// 
+			this.m_logView.Name = "m_logView";
+			// 
+			// m_tableView
+			// 
+			this.m_tableView.Name = "m_tableView";
+			// 
+			// MainContainerControlEnterprise
+			// 
+			this.Controls.Add(this.m_panelMain);
+			this.Controls.Add(this.m_splitter);
+			this.Controls.Add(this.m_panelMenu);
+			this.Name = "MainContainerControlEnterprise";
+			this.m_panelMenu.ResumeLayout(false);
+			this.m_panelMain.ResumeLayout(false);
+			this.m_panelFilter.ResumeLayout(false);
+			this.m_panelFilter.PerformLayout();
+			this.m_panelGrouping.ResumeLayout(false);
+			this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// Lists the current mode's rows through the filter and grouping that are shown.
+		/// </summary>
+		private void fill()
+		{
+			m_realMode.Fill(m_showFilter ? m_txtFilter.Text : string.Empty, m_showGrouping ? (string)m_cmbGrouping.SelectedItem : null);
+		}
+
+		/// <summary>
+		/// Offers the current mode's columns for grouping, keeping the chosen one when it is there.
+		/// </summary>
+		private void fillGroupingColumns()
+		{
+			object chosen = m_cmbGrouping.SelectedItem;
+			m_cmbGrouping.Items.Clear();
+			if(m_realMode.Table != null)
+				foreach(DataColumn column in m_realMode.Table.Columns)
+					m_cmbGrouping.Items.Add(column.ColumnName);
+			if(m_cmbGrouping.Items.Count > 0)
+				m_cmbGrouping.SelectedIndex = Math.Max(0, m_cmbGrouping.Items.IndexOf(chosen));
+			fill();
+		}
+
+		/// <summary>
+		/// Shows a text in the main window's status label.
+		/// </summary>
+		private void setStatus(string text)
+		{
+			MainForm form = FindForm() as MainForm;
+			if(form != null)
+				form.m_lblStatus.Caption = text;
+		}
+
+		#endregion
+
+		#region Event Handlers
+
+		private void m_panelMenu_SizeChanged(object sender, System.EventArgs e)
+		{
+			if(InternalResize != null)
+				InternalResize(this, EventArgs.Empty);
+		}
+
+		private void m_lstModes_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			if(m_lstModes.SelectedIndex >= 0)
+				RealMode = Modes[m_lstModes.SelectedIndex];
+		}
+
+		private void m_txtFilter_TextChanged(object sender, System.EventArgs e)
+		{
+			fill();
+		}
+
+		private void m_cmbGrouping_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			fill();
+		}
+
+		#endregion
+	}
+}

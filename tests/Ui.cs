@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Quest.LogReader.SqlServer;
+using Quest.LogReader.SqlServer.Enterprise;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives the program's windows as a user would: menus by caption, dialogs as they open.</summary>
+static class Ui
+{
+	/// <summary>A fresh folder for the user's data, so each test starts with no saved layout.</summary>
+	public static string NewUserData()
+	{
+		Settings.UserDataDirectory = Path.Combine(Path.GetTempPath(), "lr-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Settings.UserDataDirectory);
+		return Settings.UserDataDirectory;
+	}
+
+	/// <summary>Starts the main window as Main does behind the licence gate: the splash on its own thread first.</summary>
+	public static MainForm OpenMainForm()
+	{
+		FieldInfo splash = typeof(MainForm).GetField("frm", BindingFlags.NonPublic | BindingFlags.Static);
+		splash.SetValue(null, null);
+		MethodInfo show = typeof(MainForm).GetMethod("showSplashScreen", BindingFlags.NonPublic | BindingFlags.Static);
+		new Thread(() => show.Invoke(null, null)).Start();
+		while(splash.GetValue(null) == null)
+			Thread.Sleep(10);
+		MainForm form = new MainForm();
+		form.Show();
+		Pump();
+		return form;
+	}
+
+	public static T Field<T>(object owner, string name)
+	{
+		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+	}
+
+	public static void Pump()
+	{
+		for(int i = 0; i < 5; i++)
+		{
+			Application.DoEvents();
+			Thread.Sleep(20);
+		}
+	}
+
+	public static string Plain(string caption)
+	{
+		return caption.Replace("&", "").Replace("...", "");
+	}
+
+	/// <summary>The strip item reached through the captions, from a strip of the form down its menus.</summary>
+	public static ToolStripItem Item(Control form, params string[] path)
+	{
+		foreach(Control control in form.Controls)
+			if(control is ToolStrip)
+			{
+				ToolStripItemCollection items = ((ToolStrip)control).Items;
+				for(int i = 0; ; i++)
+				{
+					ToolStripItem found = null;
+					foreach(ToolStripItem item in items)
+						if(Plain(item.Text ?? "") == path[i])
+							found = item;
+					if(found == null)
+						break;
+					if(i == path.Length - 1)
+						return found;
+					items = ((ToolStripDropDownItem)found).DropDownItems;
+				}
+			}
+		throw new ArgumentException("no item " + string.Join(" > ", path));
+	}
+
+	public static void Click(Control form, params string[] path)
+	{
+		Item(form, path).PerformClick();
+		Pump();
+	}
+
+	public static StatusStrip Status(Form form)
+	{
+		foreach(Control control in form.Controls)
+			if(control is StatusStrip)
+				return (StatusStrip)control;
+		return null;
+	}
+
+	public static T Find<T>(Control owner, string name) where T : Control
+	{
+		return (T)owner.Controls.Find(name, true)[0];
+	}
+
+	/// <summary>
+	/// Runs an action that opens modal windows, and hands each window, as it opens, to the next
+	/// answer, which must close it. Fails when a window is left unanswered or an answer unused.
+	/// </summary>
+	public static void Answer(Action action, params Action<Form>[] answers)
+	{
+		Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
+		HashSet<Form> seen = new HashSet<Form>();
+		foreach(Form open in Application.OpenForms)
+			seen.Add(open);
+		Exception failure = null;
+		using(System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+		{
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				foreach(Form open in Application.OpenForms)
+					if(!seen.Contains(open) && open.Visible)
+					{
+						seen.Add(open);
+						try
+						{
+							if(queue.Count == 0)
+								throw new InvalidOperationException("unexpected window " + open.Text);
+							queue.Dequeue()(open);
+						}
+						catch(Exception ex)
+						{
+							failure = failure ?? ex;
+							open.Close();
+						}
+						break;
+					}
+			};
+			timer.Start();
+			action();
+		}
+		if(failure != null)
+			throw new Exception("answer failed", failure);
+		Assert.Empty(queue);
+	}
+}
