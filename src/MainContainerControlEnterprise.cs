@@ -10,6 +10,7 @@ using DevExpress.XtraBars;
 using Quest.LogReader.SqlServer.PL;
 using Quest.LogReader.SqlServer.Utility;
 using Quest.LogReader.SqlServer.UI;
+using Quest.LogReader.SqlServer.UI.Dialogs;
 
 #endregion
 
@@ -200,6 +201,17 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		{
 			if(!ValidateAction(code))
 				return;
+			switch(code)
+			{
+				case ActionCode.CreateNewProject :
+					using(NewProjectDialog dialog = new NewProjectDialog())
+						if(dialog.ShowDialog(this) == DialogResult.OK)
+							openProject(dialog.Parameters);
+					break;
+				case ActionCode.RefreshData :
+					refreshData();
+					break;
+			}
 		}
 
 		public void InitializeExportToItems(BarButtonItem button, PopupMenu popup)
@@ -226,6 +238,11 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				MenuWidth = Convert.ToInt32(values["MenuWidth"]);
 			if(values["ShowFavorites"] != null)
 				ShowFavorites = Convert.ToBoolean(values["ShowFavorites"]);
+			foreach(string favorite in values.GetValues("Favorite") ?? new string[0])
+			{
+				string[] fields = favorite.Split('\t');
+				m_lstFavorites.Items.Add(new LoadParameters((LogLoadMode)Enum.Parse(typeof(LogLoadMode), fields[0]), fields[1], fields[2], fields[3]));
+			}
 		}
 
 		public void SaveVision()
@@ -234,6 +251,8 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			values.Add("ShowMenu", ShowMenu.ToString());
 			values.Add("MenuWidth", MenuWidth.ToString());
 			values.Add("ShowFavorites", ShowFavorites.ToString());
+			foreach(LoadParameters favorite in m_lstFavorites.Items)
+				values.Add("Favorite", string.Join("\t", new string[] { favorite.LoadMode.ToString(), favorite.Server, favorite.Database, favorite.FileName }));
 			ValueFile.Write(c_visionFile, values);
 		}
 
@@ -294,6 +313,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_lstFavorites.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.m_lstFavorites.IntegralHeight = false;
 			this.m_lstFavorites.Name = "m_lstFavorites";
+			this.m_lstFavorites.DoubleClick += new System.EventHandler(this.m_lstFavorites_DoubleClick);
 			// 
 			// m_splitter
 			// 
@@ -377,6 +397,70 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		}
 
 		/// <summary>
+		/// Reads the log of the parameters into the "Log" mode and makes it the open project. A log
+		/// that cannot be read is reported and leaves the open project as it was.
+		/// </summary>
+		private void openProject(LoadParameters parameters)
+		{
+			PL.LogReader reader = new PL.LogReader(parameters);
+			DataTable records;
+			try
+			{
+				records = reader.ReadLog();
+			}
+			catch(Exception ex)
+			{
+				Settings.WriteLog(ex, true);
+				return;
+			}
+			m_logReader = reader;
+			setRows(m_tableView, null);
+			setRows(m_logView, records);
+			bool known = false;
+			foreach(LoadParameters favorite in m_lstFavorites.Items)
+				known |= favorite.ToString() == parameters.ToString();
+			if(!known)
+				m_lstFavorites.Items.Add(parameters);
+			RealMode = m_logView;
+			if(ProjectChanged != null)
+				ProjectChanged(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Reads the open project's log again.
+		/// </summary>
+		private void refreshData()
+		{
+			try
+			{
+				setRows(m_logView, m_logReader.ReadLog());
+			}
+			catch(Exception ex)
+			{
+				Settings.WriteLog(ex, true);
+			}
+			onActionsChanged();
+		}
+
+		/// <summary>
+		/// Gives a mode its rows and lists them; the status tells how many records the log holds.
+		/// </summary>
+		private void setRows(IModeHandler mode, DataTable rows)
+		{
+			mode.Table = rows;
+			if(mode == m_realMode)
+				fillGroupingColumns();
+			if(mode == m_logView)
+				setStatus(Settings.GetString("Text_RecordsRead", rows.Rows.Count));
+		}
+
+		private void onActionsChanged()
+		{
+			if(ActionsChanged != null)
+				ActionsChanged(this, EventArgs.Empty);
+		}
+
+		/// <summary>
 		/// Lists the current mode's rows through the filter and grouping that are shown.
 		/// </summary>
 		private void fill()
@@ -389,7 +473,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		/// </summary>
 		private void fillGroupingColumns()
 		{
-			object chosen = m_cmbGrouping.SelectedItem;
+			string chosen = m_cmbGrouping.Text;
 			m_cmbGrouping.Items.Clear();
 			if(m_realMode.Table != null)
 				foreach(DataColumn column in m_realMode.Table.Columns)
@@ -423,6 +507,12 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		{
 			if(m_lstModes.SelectedIndex >= 0)
 				RealMode = Modes[m_lstModes.SelectedIndex];
+		}
+
+		private void m_lstFavorites_DoubleClick(object sender, System.EventArgs e)
+		{
+			if(m_lstFavorites.SelectedItem != null)
+				openProject((LoadParameters)m_lstFavorites.SelectedItem);
 		}
 
 		private void m_txtFilter_TextChanged(object sender, System.EventArgs e)

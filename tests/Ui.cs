@@ -84,6 +84,12 @@ static class Ui
 		Pump();
 	}
 
+	/// <summary>The text of a message box.</summary>
+	public static string Text(Form message)
+	{
+		return (string)message.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(message);
+	}
+
 	public static StatusStrip Status(Form form)
 	{
 		foreach(Control control in form.Controls)
@@ -105,29 +111,43 @@ static class Ui
 	{
 		Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
 		HashSet<Form> seen = new HashSet<Form>();
+		List<Form> opened = new List<Form>();
 		foreach(Form open in Application.OpenForms)
 			seen.Add(open);
+		DateTime deadline = DateTime.Now.AddSeconds(30);
 		Exception failure = null;
 		using(System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
 		{
 			timer.Interval = 100;
 			timer.Tick += delegate
 			{
+				if(DateTime.Now > deadline)
+				{
+					failure = failure ?? new TimeoutException("a window was left open");
+					opened.ForEach(window => window.Close());
+				}
 				foreach(Form open in Application.OpenForms)
 					if(!seen.Contains(open) && open.Visible)
 					{
-						seen.Add(open);
-						try
+						Form window = open;
+						seen.Add(window);
+						opened.Add(window);
+						// Answered from the window's own messages, not from this tick, so that the
+						// timer goes on ticking for the windows that the answer opens in turn.
+						window.BeginInvoke((MethodInvoker)delegate
 						{
-							if(queue.Count == 0)
-								throw new InvalidOperationException("unexpected window " + open.Text);
-							queue.Dequeue()(open);
-						}
-						catch(Exception ex)
-						{
-							failure = failure ?? ex;
-							open.Close();
-						}
+							try
+							{
+								if(queue.Count == 0)
+									throw new InvalidOperationException("unexpected window " + window.Text);
+								queue.Dequeue()(window);
+							}
+							catch(Exception ex)
+							{
+								failure = failure ?? ex;
+								window.Close();
+							}
+						});
 						break;
 					}
 			};

@@ -246,6 +246,14 @@ namespace DevExpress.XtraBars
 				((ToolStripStatusLabel)label).Spring = true;
 			return AddLink(label, width);
 		}
+
+		/// <summary>A spring label takes the room left, whatever its width.</summary>
+		protected override void UpdateLink(ToolStripItem link)
+		{
+			base.UpdateLink(link);
+			if(AutoSize == BarStaticItemSize.Spring)
+				link.AutoSize = true;
+		}
 	}
 
 	/// <summary>An editor on a bar: a text box whose text is the edit value.</summary>
