@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
+using System.IO;
 using System.Windows.Forms;
 
 using DevExpress.XtraBars;
@@ -48,6 +49,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		private bool m_showFavorites = true;
 		private bool m_showFilter;
 		private bool m_showGrouping;
+		private ExportFormat m_exportFormat = ExportFormat.Text;
 
 		public event EventHandler InternalResize;
 		public event EventHandler ModeChanged;
@@ -189,6 +191,9 @@ namespace Quest.LogReader.SqlServer.Enterprise
 					return true;
 				case ActionCode.RefreshData :
 					return m_logReader != null;
+				case ActionCode.PrintAction :
+				case ActionCode.ExportToAction :
+					return HasFilter;
 				default :
 					return false;
 			}
@@ -211,15 +216,38 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				case ActionCode.RefreshData :
 					refreshData();
 					break;
+				case ActionCode.PrintAction :
+					print();
+					break;
+				case ActionCode.ExportToAction :
+					exportTo();
+					break;
 			}
 		}
 
+		/// <summary>
+		/// Lists the export formats under the button; choosing one exports in it, and the button
+		/// itself repeats the last one chosen.
+		/// </summary>
 		public void InitializeExportToItems(BarButtonItem button, PopupMenu popup)
 		{
+			foreach(ExportFormat format in Enum.GetValues(typeof(ExportFormat)))
+			{
+				BarButtonItem item = new BarButtonItem();
+				item.Caption = Settings.GetString("Text_Export" + format);
+				item.Tag = format;
+				item.ItemClick += new ItemClickEventHandler(this.exportFormat_ItemClick);
+				popup.AddItem(item);
+			}
 		}
 
+		/// <summary>
+		/// Selects the next row of the current mode that holds the text.
+		/// </summary>
 		public void FindText(string text)
 		{
+			if(!m_realMode.FindNext(text))
+				MessageBox.Show(this, Settings.GetString("Text_NotFound", text), Settings.AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		public void ShowHelp()
@@ -454,6 +482,49 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				setStatus(Settings.GetString("Text_RecordsRead", rows.Rows.Count));
 		}
 
+		/// <summary>
+		/// Shows the print preview of the rows listed.
+		/// </summary>
+		private void print()
+		{
+			try
+			{
+				using(RowsPrintDocument document = new RowsPrintDocument(m_realMode.Caption, m_realMode.Table, m_realMode.ShownRows))
+				using(PrintPreviewDialog preview = new PrintPreviewDialog())
+				{
+					preview.Document = document;
+					preview.ShowDialog(this);
+				}
+			}
+			catch(Exception ex)
+			{
+				Settings.WriteLog(ex, true);
+			}
+		}
+
+		/// <summary>
+		/// Saves the rows listed, in the last export format chosen, to a file that the user picks.
+		/// </summary>
+		private void exportTo()
+		{
+			string file = askFile(RowsExporter.Filter(m_exportFormat));
+			if(file != null)
+				using(StreamWriter writer = new StreamWriter(file))
+					RowsExporter.Write(writer, m_exportFormat, m_realMode.Table, m_realMode.ShownRows);
+		}
+
+		/// <summary>
+		/// The file that the user chooses to save to; null when cancelled.
+		/// </summary>
+		private string askFile(string filter)
+		{
+			using(SaveFileDialog dialog = new SaveFileDialog())
+			{
+				dialog.Filter = filter;
+				return dialog.ShowDialog(this) == DialogResult.OK ? dialog.FileName : null;
+			}
+		}
+
 		private void onActionsChanged()
 		{
 			if(ActionsChanged != null)
@@ -513,6 +584,12 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		{
 			if(m_lstFavorites.SelectedItem != null)
 				openProject((LoadParameters)m_lstFavorites.SelectedItem);
+		}
+
+		private void exportFormat_ItemClick(object sender, ItemClickEventArgs e)
+		{
+			m_exportFormat = (ExportFormat)e.Item.Tag;
+			ExecuteAction(ActionCode.ExportToAction);
 		}
 
 		private void m_txtFilter_TextChanged(object sender, System.EventArgs e)

@@ -84,6 +84,22 @@ static class Ui
 		Pump();
 	}
 
+	/// <summary>Answers a save or open file dialog with a file, and a file type when given.</summary>
+	public static Action<Form> FileDialog(string file, int type = -1)
+	{
+		return dialog =>
+		{
+			foreach(Control control in dialog.Controls)
+				if(control.GetType() == typeof(ComboBox) && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDown)
+					control.Text = file;
+				else if(control.GetType() == typeof(ComboBox) && type >= 0)
+					((ComboBox)control).SelectedIndex = type;
+			foreach(Control control in dialog.Controls)
+				if(control is Button && (control.Text == "Save" || control.Text == "Open"))
+					((Button)control).PerformClick();
+		};
+	}
+
 	/// <summary>The text of a message box.</summary>
 	public static string Text(Form message)
 	{

@@ -189,6 +189,18 @@ namespace DevExpress.XtraBars
 				return base.CreateLink(strip, width);
 			ToolStripSplitButton button = new ToolStripSplitButton();
 			button.ButtonClick += delegate { PerformClick(); };
+			// Mono finds the parts of a split button as if it stood in the strip's first row, so on
+			// a wrapped row the strip hands the click on itself.
+			strip.MouseUp += delegate(object sender, MouseEventArgs e)
+			{
+				if(button.Enabled && button.Bounds.Contains(e.Location) && e.Y >= button.Height)
+				{
+					if(e.X >= button.Bounds.Right - button.DropDownButtonWidth)
+						button.ShowDropDown();
+					else
+						PerformClick();
+				}
+			};
 			DropDownControl.AddOwner(button);
 			return AddLink(button, width);
 		}
