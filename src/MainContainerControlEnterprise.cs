@@ -194,6 +194,12 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				case ActionCode.PrintAction :
 				case ActionCode.ExportToAction :
 					return HasFilter;
+				case ActionCode.ExportToFile :
+					return m_realMode == m_logView && HasFilter;
+				case ActionCode.RestoreDeletedTable :
+					return m_logReader != null && LogScripts.Tables(m_logView.Table, LogScripts.DropTable).Length > 0;
+				case ActionCode.CreateTableView :
+					return m_logReader != null && m_logView.Table.Rows.Count > 0;
 				default :
 					return false;
 			}
@@ -221,6 +227,15 @@ namespace Quest.LogReader.SqlServer.Enterprise
 					break;
 				case ActionCode.ExportToAction :
 					exportTo();
+					break;
+				case ActionCode.ExportToFile :
+					exportScript();
+					break;
+				case ActionCode.RestoreDeletedTable :
+					restoreTable();
+					break;
+				case ActionCode.CreateTableView :
+					createTableView();
 					break;
 			}
 		}
@@ -514,14 +529,85 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		}
 
 		/// <summary>
-		/// The file that the user chooses to save to; null when cancelled.
+		/// Saves the undo or the redo script, as the user chooses, of the selected records, or of
+		/// all the records listed when none is selected.
 		/// </summary>
+		private void exportScript()
+		{
+			DataRow[] records = m_logView.SelectedRows.Length > 0 ? m_logView.SelectedRows : m_logView.ShownRows;
+			int type;
+			string file = askFile(Settings.GetString("Text_FileTypeScripts"), out type);
+			if(file != null)
+				using(StreamWriter writer = new StreamWriter(file))
+					if(type == 1)
+						LogScripts.WriteUndo(writer, records);
+					else
+						LogScripts.WriteRedo(writer, records);
+		}
+
+		/// <summary>
+		/// Saves the script that restores a dropped table, which the user picks.
+		/// </summary>
+		private void restoreTable()
+		{
+			string table = pick(Settings.GetString("Text_RestoreTable"), LogScripts.Tables(m_logView.Table, LogScripts.DropTable), false);
+			if(table == null)
+				return;
+			StringWriter script = new StringWriter();
+			try
+			{
+				LogScripts.WriteRestore(script, m_logView.Table, table);
+			}
+			catch(InvalidOperationException ex)
+			{
+				Settings.WriteLog(ex, true);
+				return;
+			}
+			string file = askFile(Settings.GetString("Text_FileTypeSql"));
+			if(file != null)
+				File.WriteAllText(file, script.ToString());
+		}
+
+		/// <summary>
+		/// Replays the changes of a table, which the user picks, into the "Table view" mode and
+		/// shows it.
+		/// </summary>
+		private void createTableView()
+		{
+			string table = pick(Settings.GetString("Text_CreateTableView"), LogScripts.Tables(m_logView.Table, null), false);
+			if(table == null)
+				return;
+			setRows(m_tableView, LogScripts.Replay(m_logView.Table, table));
+			RealMode = m_tableView;
+		}
+
+		/// <summary>
+		/// The value that the user picks in the pick dialog; null when cancelled.
+		/// </summary>
+		private string pick(string prompt, string[] values, bool editable)
+		{
+			using(PickDialog dialog = new PickDialog(Settings.AppName, prompt, values, editable))
+				return dialog.ShowDialog(this) == DialogResult.OK && dialog.Value.Length > 0 ? dialog.Value : null;
+		}
+
 		private string askFile(string filter)
+		{
+			int type;
+			return askFile(filter, out type);
+		}
+
+		/// <summary>
+		/// The file that the user chooses to save to, and the number of the file type chosen;
+		/// null when cancelled.
+		/// </summary>
+		private string askFile(string filter, out int type)
 		{
 			using(SaveFileDialog dialog = new SaveFileDialog())
 			{
 				dialog.Filter = filter;
-				return dialog.ShowDialog(this) == DialogResult.OK ? dialog.FileName : null;
+				string file = dialog.ShowDialog(this) == DialogResult.OK ? dialog.FileName : null;
+				type = dialog.FilterIndex;
+				return file;
 			}
 		}
 
