@@ -42,6 +42,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		private System.Windows.Forms.ComboBox m_cmbGrouping;
 		private RecordsView m_logView;
 		private RecordsView m_tableView;
+		private System.Windows.Forms.Timer m_traceTimer;
 
 		private IModeHandler m_realMode;
 		private PL.LogReader m_logReader;
@@ -200,6 +201,10 @@ namespace Quest.LogReader.SqlServer.Enterprise
 					return m_logReader != null && LogScripts.Tables(m_logView.Table, LogScripts.DropTable).Length > 0;
 				case ActionCode.CreateTableView :
 					return m_logReader != null && m_logView.Table.Rows.Count > 0;
+				case ActionCode.TraceStart :
+					return m_logReader != null && m_logReader.LoadParameters.LoadMode == LogLoadMode.DataBase && !m_traceTimer.Enabled;
+				case ActionCode.TraceStop :
+					return m_traceTimer.Enabled;
 				default :
 					return false;
 			}
@@ -237,6 +242,21 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				case ActionCode.CreateTableView :
 					createTableView();
 					break;
+				case ActionCode.TraceStart :
+					m_traceTimer.Interval = Settings.TraceInterval * 1000;
+					m_traceTimer.Start();
+					setStatus(Settings.GetString("Text_TraceRunning", m_logView.Table.Rows.Count));
+					onActionsChanged();
+					break;
+				case ActionCode.TraceStop :
+					stopTrace();
+					break;
+				case ActionCode.InstallQuestAgent :
+					installAgent();
+					break;
+				case ActionCode.ShowAboutBox :
+					MessageBox.Show(this, Settings.GetString("Text_About", Settings.AppName, typeof(MainContainerControlEnterprise).Assembly.GetName().Version, Settings.LicenseKey, Settings.LicenseSite, Settings.LicenseText), Settings.AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+					break;
 			}
 		}
 
@@ -265,8 +285,12 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				MessageBox.Show(this, Settings.GetString("Text_NotFound", text), Settings.AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
+		/// <summary>
+		/// Opens the help page shipped beside the program.
+		/// </summary>
 		public void ShowHelp()
 		{
+			Help.ShowHelp(this, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LogReader.htm"));
 		}
 
 		/// <summary>
@@ -319,6 +343,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_cmbGrouping = new System.Windows.Forms.ComboBox();
 			this.m_logView = new RecordsView(Settings.GetString("Text_ModeLog"));
 			this.m_tableView = new RecordsView(Settings.GetString("Text_ModeTableView"));
+			this.m_traceTimer = new System.Windows.Forms.Timer();
 			this.m_panelMenu.SuspendLayout();
 			this.m_panelMain.SuspendLayout();
 			this.m_panelFilter.SuspendLayout();
@@ -425,6 +450,10 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			// 
 			this.m_tableView.Name = "m_tableView";
 			// 
+			// m_traceTimer
+			// 
+			this.m_traceTimer.Tick += new System.EventHandler(this.m_traceTimer_Tick);
+			// 
 			// MainContainerControlEnterprise
 			// 
 			this.Controls.Add(this.m_panelMain);
@@ -456,6 +485,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				Settings.WriteLog(ex, true);
 				return;
 			}
+			stopTrace();
 			m_logReader = reader;
 			setRows(m_tableView, null);
 			setRows(m_logView, records);
@@ -467,6 +497,37 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			RealMode = m_logView;
 			if(ProjectChanged != null)
 				ProjectChanged(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Ends a running trace.
+		/// </summary>
+		private void stopTrace()
+		{
+			if(!m_traceTimer.Enabled)
+				return;
+			m_traceTimer.Stop();
+			setStatus(Settings.GetString("Text_RecordsRead", m_logView.Table.Rows.Count));
+			onActionsChanged();
+		}
+
+		/// <summary>
+		/// Installs the agent on the server that the user names, the open project's offered.
+		/// </summary>
+		private void installAgent()
+		{
+			string server = pick(Settings.GetString("Text_InstallAgent"), m_logReader == null ? new string[0] : new string[] { m_logReader.Server }, true);
+			if(server == null)
+				return;
+			try
+			{
+				new PL.LogReader(new LoadParameters(LogLoadMode.DataBase, server, string.Empty, string.Empty)).InstallAgent();
+				MessageBox.Show(this, Settings.GetString("Text_AgentInstalled", server), Settings.AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			}
+			catch(Exception ex)
+			{
+				Settings.WriteLog(ex, true);
+			}
 		}
 
 		/// <summary>
@@ -664,6 +725,28 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		{
 			if(m_lstModes.SelectedIndex >= 0)
 				RealMode = Modes[m_lstModes.SelectedIndex];
+		}
+
+		/// <summary>
+		/// Appends the records that the live log gained since the last read; an error ends the
+		/// trace.
+		/// </summary>
+		private void m_traceTimer_Tick(object sender, System.EventArgs e)
+		{
+			try
+			{
+				DataTable records = m_logReader.ReadLog();
+				DataTable shown = m_logView.Table;
+				for(int i = shown.Rows.Count; i < records.Rows.Count; i++)
+					shown.ImportRow(records.Rows[i]);
+				setRows(m_logView, shown);
+				setStatus(Settings.GetString("Text_TraceRunning", shown.Rows.Count));
+			}
+			catch(Exception ex)
+			{
+				stopTrace();
+				Settings.WriteLog(ex, true);
+			}
 		}
 
 		private void m_lstFavorites_DoubleClick(object sender, System.EventArgs e)

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Specialized;
 using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Resources;
 using System.Windows.Forms;
+
+using Quest.LogReader.SqlServer.Utility;
 
 namespace Quest.LogReader.SqlServer
 {
@@ -14,6 +17,8 @@ namespace Quest.LogReader.SqlServer
 	public sealed class Settings
 	{
 		#region Members
+
+		private const string c_optionsFile = "options.txt";
 
 		private static readonly ResourceManager s_strings = new ResourceManager("Quest.LogReader.SqlServer.Enterprise.Strings", typeof(Settings).Assembly);
 
@@ -42,6 +47,41 @@ namespace Quest.LogReader.SqlServer
 		public static bool AllowRecoverTable
 		{
 			get { return Convert.ToBoolean(ConfigurationManager.AppSettings["AllowRecoverTable"]); }
+		}
+
+		/// <summary>
+		/// The address that feedback is mailed to, from the exe's configuration.
+		/// </summary>
+		public static string FeedbackAddress
+		{
+			get { return ConfigurationManager.AppSettings["FeedbackAddress"]; }
+		}
+
+		/// <summary>
+		/// The program that opens a mailto: link, from the exe's configuration.
+		/// </summary>
+		public static string MailClient
+		{
+			get { return ConfigurationManager.AppSettings["MailClient"]; }
+		}
+
+		/// <summary>
+		/// Seconds between two reads of the live log while a trace runs, kept in the user's
+		/// options.
+		/// </summary>
+		public static int TraceInterval
+		{
+			get
+			{
+				string value = ValueFile.Read(c_optionsFile)["TraceInterval"];
+				return value == null ? 5 : Convert.ToInt32(value);
+			}
+			set
+			{
+				NameValueCollection values = new NameValueCollection();
+				values.Add("TraceInterval", value.ToString());
+				ValueFile.Write(c_optionsFile, values);
+			}
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -98,6 +99,22 @@ static class Ui
 				if(control is Button && (control.Text == "Save" || control.Text == "Open"))
 					((Button)control).PerformClick();
 		};
+	}
+
+	/// <summary>
+	/// Writes a program that records its arguments in a file, for the program to start in place
+	/// of a host's viewer; returns the file, once the program has written it or after 10 s.
+	/// </summary>
+	public static string FakeProgram(string path, Action run)
+	{
+		string output = path + ".args";
+		File.WriteAllText(path, "#!/bin/sh\necho \"$@\" > \"" + output + "\"\n");
+		Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
+		run();
+		for(int i = 0; i < 100 && !File.Exists(output); i++)
+			Thread.Sleep(100);
+		Thread.Sleep(200);
+		return File.ReadAllText(output).Trim();
 	}
 
 	/// <summary>The text of a message box.</summary>
