@@ -737,10 +737,13 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			{
 				DataTable records = m_logReader.ReadLog();
 				DataTable shown = m_logView.Table;
+				if(records.Rows.Count <= shown.Rows.Count)
+					return;
 				for(int i = shown.Rows.Count; i < records.Rows.Count; i++)
 					shown.ImportRow(records.Rows[i]);
 				setRows(m_logView, shown);
 				setStatus(Settings.GetString("Text_TraceRunning", shown.Rows.Count));
+				onActionsChanged();
 			}
 			catch(Exception ex)
 			{
