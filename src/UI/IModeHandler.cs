@@ -10,7 +10,7 @@ namespace Quest.LogReader.SqlServer.UI
 		string Caption { get; }
 
 		/// <summary>
-		/// The rows of the mode; null when it holds none.
+		/// The rows of the mode, listed by Fill; null when it holds none.
 		/// </summary>
 		DataTable Table { get; set; }
 

@@ -44,11 +44,11 @@ namespace Quest.LogReader.SqlServer.UI
 			set
 			{
 				m_table = value;
+				Items.Clear();
 				Columns.Clear();
 				if(m_table != null)
 					foreach(DataColumn column in m_table.Columns)
 						Columns.Add(column.ColumnName, 120);
-				Fill(string.Empty, null);
 			}
 		}
 
