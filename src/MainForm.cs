@@ -86,6 +86,8 @@ namespace Quest.LogReader.SqlServer.Enterprise
 
 		private static Thread s_thread;
 		private static FrmSplashScreen frm;
+		// Set by the splash thread once frm holds its form; Main waits for it.
+		private static ManualResetEvent s_splashReady = new ManualResetEvent(false);
 
 		#endregion
 
@@ -761,6 +763,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		private static void showSplashScreen()
 		{
 			frm = new FrmSplashScreen();
+			s_splashReady.Set();
 			frm.ShowThis();
 		}
 
@@ -815,6 +818,9 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				// constructor loads. MainForm_Load closes it.
 				s_thread = new Thread(showSplashScreen);
 				s_thread.Start();
+				// MainForm_Load closes the splash through frm, so the main window is built only
+				// once the splash thread has made its form.
+				s_splashReady.WaitOne();
 
 				Application.Run(new MainForm());
 
