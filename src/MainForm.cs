@@ -81,7 +81,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		private DevExpress.XtraBars.PopupMenu m_popupExportTo;
 		private DevExpress.XtraBars.BarButtonItem m_btnCreateTableView;
 		private DevExpress.XtraBars.BarAndDockingController barAndDockingController1;
-		private DevExpress.XtraBars.BarButtonItem m_btnFeedVack;
+		private DevExpress.XtraBars.BarButtonItem m_btnFeedback;
 		private System.ComponentModel.IContainer components;
 
 		private static Thread s_thread;
@@ -194,7 +194,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_btnHelp = new DevExpress.XtraBars.BarSubItem();
 			this.btnHelp = new DevExpress.XtraBars.BarButtonItem();
 			this.m_btnLicense = new DevExpress.XtraBars.BarButtonItem();
-			this.m_btnFeedVack = new DevExpress.XtraBars.BarButtonItem();
+			this.m_btnFeedback = new DevExpress.XtraBars.BarButtonItem();
 			this.m_btn_About = new DevExpress.XtraBars.BarButtonItem();
 			this.m_barStatus = new DevExpress.XtraBars.Bar();
 			this.m_lblStatus = new DevExpress.XtraBars.BarStaticItem();
@@ -280,7 +280,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
             this.m_btnPrint,
             this.m_btnExportTo,
             this.m_btnCreateTableView,
-            this.m_btnFeedVack});
+            this.m_btnFeedback});
 			this.m_toolsManager.MainMenu = this.m_barMenu;
 			this.m_toolsManager.MaxItemId = 70;
 			this.m_toolsManager.RepositoryItems.AddRange(new DevExpress.XtraEditors.Repository.RepositoryItem[] {
@@ -550,7 +550,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_btnHelp.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.btnHelp),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnLicense),
-            new DevExpress.XtraBars.LinkPersistInfo(DevExpress.XtraBars.BarLinkUserDefines.None, false, this.m_btnFeedVack, false),
+            new DevExpress.XtraBars.LinkPersistInfo(DevExpress.XtraBars.BarLinkUserDefines.None, false, this.m_btnFeedback, false),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btn_About)});
 			this.m_btnHelp.Name = "m_btnHelp";
 			this.m_btnHelp.Visibility = DevExpress.XtraBars.BarItemVisibility.OnlyInRuntime;
@@ -573,12 +573,12 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_btnLicense.Name = "m_btnLicense";
 			this.m_btnLicense.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.m_btnLicense_ItemClick);
 			// 
-			// m_btnFeedVack
+			// m_btnFeedback
 			// 
-			resources.ApplyResources(this.m_btnFeedVack, "m_btnFeedVack");
-			this.m_btnFeedVack.Id = 69;
-			this.m_btnFeedVack.Name = "m_btnFeedVack";
-			this.m_btnFeedVack.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.m_btnFeedVack_ItemClick);
+			resources.ApplyResources(this.m_btnFeedback, "m_btnFeedback");
+			this.m_btnFeedback.Id = 69;
+			this.m_btnFeedback.Name = "m_btnFeedback";
+			this.m_btnFeedback.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.m_btnFeedback_ItemClick);
 			// 
 			// m_btn_About
 			// 
@@ -1047,7 +1047,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			m_mainContainerControl.ExecuteAction(ActionCode.CreateTableView);
 		}
 
-		private void m_btnFeedVack_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+		private void m_btnFeedback_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
 		{
 			using(FeedbackDialog frm = new FeedbackDialog())
 				frm.ShowDialog(this);
