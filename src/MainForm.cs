@@ -53,8 +53,8 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		private DevExpress.XtraBars.BarStaticItem m_lblServer;
 		private MainContainerControlEnterprise m_mainContainerControl;
 		private DevExpress.XtraBars.BarButtonItem m_btnView;
-		private DevExpress.XtraBars.BarSubItem m_bntTools;
-		private DevExpress.XtraBars.BarSubItem m_bntView;
+		private DevExpress.XtraBars.BarSubItem m_btnTools;
+		private DevExpress.XtraBars.BarSubItem m_btnViewMenu;
 		private DevExpress.XtraBars.BarCheckItem m_btnShowMenu;
 		private DevExpress.XtraBars.BarButtonItem btnHelp;
 		private DevExpress.XtraBars.BarCheckItem m_btnFilter;
@@ -187,8 +187,8 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_barMenu = new DevExpress.XtraBars.Bar();
 			this.m_btnFile = new DevExpress.XtraBars.BarSubItem();
 			this.m_btnExit = new DevExpress.XtraBars.BarButtonItem();
-			this.m_bntView = new DevExpress.XtraBars.BarSubItem();
-			this.m_bntTools = new DevExpress.XtraBars.BarSubItem();
+			this.m_btnViewMenu = new DevExpress.XtraBars.BarSubItem();
+			this.m_btnTools = new DevExpress.XtraBars.BarSubItem();
 			this.m_btnInstallAgent = new DevExpress.XtraBars.BarButtonItem();
 			this.m_btnOptions = new DevExpress.XtraBars.BarButtonItem();
 			this.m_btnHelp = new DevExpress.XtraBars.BarSubItem();
@@ -260,8 +260,8 @@ namespace Quest.LogReader.SqlServer.Enterprise
             this.m_lblStatus,
             this.m_lblServer,
             this.m_btnView,
-            this.m_bntTools,
-            this.m_bntView,
+            this.m_btnTools,
+            this.m_btnViewMenu,
             this.m_btnShowMenu,
             this.btnHelp,
             this.m_btnFilter,
@@ -470,8 +470,8 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_barMenu.DockStyle = DevExpress.XtraBars.BarDockStyle.Top;
 			this.m_barMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnFile),
-            new DevExpress.XtraBars.LinkPersistInfo(this.m_bntView),
-            new DevExpress.XtraBars.LinkPersistInfo(this.m_bntTools),
+            new DevExpress.XtraBars.LinkPersistInfo(this.m_btnViewMenu),
+            new DevExpress.XtraBars.LinkPersistInfo(this.m_btnTools),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnHelp)});
 			this.m_barMenu.OptionsBar.DrawDragBorder = false;
 			this.m_barMenu.OptionsBar.UseWholeRow = true;
@@ -497,32 +497,32 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			this.m_btnExit.Name = "m_btnExit";
 			this.m_btnExit.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.m_btnExit_ItemClick);
 			// 
-			// m_bntView
+			// m_btnViewMenu
 			// 
-			resources.ApplyResources(this.m_bntView, "m_bntView");
-			this.m_bntView.CategoryGuid = new System.Guid("407513a7-9812-46e4-bc94-5905fd2e3b58");
-			this.m_bntView.Id = 48;
-			this.m_bntView.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+			resources.ApplyResources(this.m_btnViewMenu, "m_btnViewMenu");
+			this.m_btnViewMenu.CategoryGuid = new System.Guid("407513a7-9812-46e4-bc94-5905fd2e3b58");
+			this.m_btnViewMenu.Id = 48;
+			this.m_btnViewMenu.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnShowMenu),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnFavorites),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnFilter, true),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnRefresh, true)});
-			this.m_bntView.Name = "m_bntView";
-			this.m_bntView.Visibility = DevExpress.XtraBars.BarItemVisibility.OnlyInRuntime;
+			this.m_btnViewMenu.Name = "m_btnViewMenu";
+			this.m_btnViewMenu.Visibility = DevExpress.XtraBars.BarItemVisibility.OnlyInRuntime;
 			// 
-			// m_bntTools
+			// m_btnTools
 			// 
-			resources.ApplyResources(this.m_bntTools, "m_bntTools");
-			this.m_bntTools.CategoryGuid = new System.Guid("966728c9-50a7-46b2-945d-03573b67e74f");
-			this.m_bntTools.Id = 47;
-			this.m_bntTools.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
+			resources.ApplyResources(this.m_btnTools, "m_btnTools");
+			this.m_btnTools.CategoryGuid = new System.Guid("966728c9-50a7-46b2-945d-03573b67e74f");
+			this.m_btnTools.Id = 47;
+			this.m_btnTools.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnInstallAgent),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnExport, true),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnRestoreTable),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnCreateTableView),
             new DevExpress.XtraBars.LinkPersistInfo(this.m_btnOptions, true)});
-			this.m_bntTools.Name = "m_bntTools";
-			this.m_bntTools.Visibility = DevExpress.XtraBars.BarItemVisibility.OnlyInRuntime;
+			this.m_btnTools.Name = "m_btnTools";
+			this.m_btnTools.Visibility = DevExpress.XtraBars.BarItemVisibility.OnlyInRuntime;
 			// 
 			// m_btnInstallAgent
 			// 
@@ -892,7 +892,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				item.Tag = mode;
 				item.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.modeButton_ItemClick);
 				m_toolsManager.Items.Add(item);
-				m_bntView.AddItem(item);
+				m_btnViewMenu.AddItem(item);
 				m_modeButtons.Add(item);
 			}
 
