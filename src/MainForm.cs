@@ -85,8 +85,8 @@ namespace Quest.LogReader.SqlServer.Enterprise
 		private System.ComponentModel.IContainer components;
 
 		private static Thread s_thread;
-		private static FrmSplashScreen frm;
-		// Set by the splash thread once frm holds its form; Main waits for it.
+		private static FrmSplashScreen s_splash;
+		// Set by the splash thread once s_splash holds its form; Main waits for it.
 		private static ManualResetEvent s_splashReady = new ManualResetEvent(false);
 
 		#endregion
@@ -762,9 +762,9 @@ namespace Quest.LogReader.SqlServer.Enterprise
 
 		private static void showSplashScreen()
 		{
-			frm = new FrmSplashScreen();
+			s_splash = new FrmSplashScreen();
 			s_splashReady.Set();
-			frm.ShowThis();
+			s_splash.ShowThis();
 		}
 
 
@@ -818,7 +818,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 				// constructor loads. MainForm_Load closes it.
 				s_thread = new Thread(showSplashScreen);
 				s_thread.Start();
-				// MainForm_Load closes the splash through frm, so the main window is built only
+				// MainForm_Load closes the splash through s_splash, so the main window is built only
 				// once the splash thread has made its form.
 				s_splashReady.WaitOne();
 
@@ -1101,7 +1101,7 @@ namespace Quest.LogReader.SqlServer.Enterprise
 			// The splash form belongs to the thread that created it, so it is closed through
 			// Invoke on that thread. The arguments match the EventHandler signature that Close is
 			// bound to here.
-			frm.Invoke(new EventHandler(frm.Close), new object[] { null, EventArgs.Empty });
+			s_splash.Invoke(new EventHandler(s_splash.Close), new object[] { null, EventArgs.Empty });
 			// The first sync of button states happens once the form is loaded and the container
 			// has its initial state.
 			invalidateActions();

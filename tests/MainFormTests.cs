@@ -13,7 +13,7 @@ public class MainFormTests
 		Ui.NewUserData();
 		using(MainForm form = Ui.OpenMainForm())
 		{
-			Form splash = (Form)typeof(MainForm).GetField("frm", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Form splash = (Form)typeof(MainForm).GetField("s_splash", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			for(int i = 0; i < 50 && !splash.IsDisposed; i++)
 				Ui.Pump();
 			Assert.True(splash.IsDisposed);

@@ -25,7 +25,7 @@ static class Ui
 	/// <summary>Starts the main window as Main does behind the licence gate: the splash on its own thread first.</summary>
 	public static MainForm OpenMainForm()
 	{
-		FieldInfo splash = typeof(MainForm).GetField("frm", BindingFlags.NonPublic | BindingFlags.Static);
+		FieldInfo splash = typeof(MainForm).GetField("s_splash", BindingFlags.NonPublic | BindingFlags.Static);
 		splash.SetValue(null, null);
 		MethodInfo show = typeof(MainForm).GetMethod("showSplashScreen", BindingFlags.NonPublic | BindingFlags.Static);
 		new Thread(() => show.Invoke(null, null)).Start();
